@@ -81,7 +81,7 @@ namespace ProcessorAffinityManager
             key = Root.OpenSubKey(Path);
 
             RegistryValueKind savedValueKind;
-            savedValueKind = key.GetValueKind(name);
+            savedValueKind = key.GetValueKind(name ?? "");
 
             // Rejects a stored value of the wrong kind instead of converting it, so callers can
             // cast the result directly.
