@@ -1,0 +1,14 @@
+namespace ProcessorAffinityManager
+{
+    using System;
+    using System.Windows.Forms;
+
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            Application.Run(new Manager());
+        }
+    }
+}
