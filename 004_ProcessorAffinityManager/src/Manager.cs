@@ -147,6 +147,18 @@ namespace ProcessorAffinityManager
 
             foreach (Process p in Process.GetProcesses())
             {
+                // Mono reads the name only now, and a process that has ended since the listing
+                // has none.
+                string name;
+                try
+                {
+                    name = p.ProcessName;
+                }
+                catch (InvalidOperationException)
+                {
+                    continue;
+                }
+
                 // Stays zero when the mask cannot be read, which AffinityToString shows as
                 // InaccessibleProcess.
                 IntPtr affinity = (IntPtr)0;
@@ -158,7 +170,7 @@ namespace ProcessorAffinityManager
                 {
                 }
 
-                l = new ListViewItem(new string[] { p.ProcessName, AffinityToString(affinity) });
+                l = new ListViewItem(new string[] { name, AffinityToString(affinity) });
                 l.Tag = p;
                 CurrentProcessesListView.Items.Add(l);
             }
