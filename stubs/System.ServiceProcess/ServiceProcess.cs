@@ -81,14 +81,30 @@ namespace System.ServiceProcess
 
         internal static bool Running(string service)
         {
+            return RunningProcess(service) != null;
+        }
+
+        static Process RunningProcess(string service)
+        {
             try
             {
-                return !Process.GetProcessById(int.Parse(IO.File.ReadAllText(File(service, "Running")))).HasExited;
+                Process process = Process.GetProcessById(int.Parse(IO.File.ReadAllText(File(service, "Running"))));
+                return process.HasExited ? null : process;
             }
             catch
             {
-                return false;
+                return null;
             }
+        }
+
+        /// <summary>
+        /// Stops the running service and waits until its program has ended.
+        /// </summary>
+        internal static void Stop(string service)
+        {
+            Process process = RunningProcess(service);
+            Send(service, StopCommand);
+            process.WaitForExit((int)Timeout.TotalMilliseconds);
         }
 
         /// <summary>
@@ -165,7 +181,7 @@ namespace System.ServiceProcess
 
         public void Stop()
         {
-            ServiceControlManager.Send(ServiceName, ServiceControlManager.StopCommand);
+            ServiceControlManager.Stop(ServiceName);
         }
 
         public void ExecuteCommand(int command)
@@ -285,7 +301,7 @@ namespace System.ServiceProcess
         {
             base.Uninstall(savedState);
             if (ServiceControlManager.Running(ServiceName))
-                ServiceControlManager.Send(ServiceName, ServiceControlManager.StopCommand);
+                ServiceControlManager.Stop(ServiceName);
             Directory.Delete(Path.Combine(ServiceControlManager.Root, ServiceName), true);
         }
     }
