@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ProcessorAffinityManager;
+using Xunit;
+
+[Collection("Installation")]
+public class ServiceTests
+{
+    static string StartMode
+    {
+        get { return File.ReadAllText(Path.Combine(Installation.Root, "services", Service.Name, "StartMode")); }
+    }
+
+    static List<string> Log()
+    {
+        while (true)
+        {
+            try
+            {
+                if (!EventLog.Exists("Application"))
+                    return new List<string>();
+                return new EventLog("Application").Entries.Cast<EventLogEntry>()
+                    .Where(e => e.Source == Service.Name).Select(e => e.Message).ToList();
+            }
+            catch (NullReferenceException)
+            {
+                // Mono read an entry that the service was still writing.
+            }
+        }
+    }
+
+    /// <summary>
+    /// Every new process is logged as "NEW PROCESS", then, unless it is skipped, with its path.
+    /// </summary>
+    static int Skipped()
+    {
+        List<string> log = Log();
+        return log.Count(m => m == "NEW PROCESS") - log.Count(m => m.StartsWith("NEW PROCESS \""));
+    }
+
+    [Fact]
+    public void UseWindowsServiceEnablesAndStartsOrDisablesAndStopsTheService()
+    {
+        using (Manager manager = new Manager())
+        {
+            Installation.ShowTab(manager, "Settings");
+            Installation.Find<CheckBox>(manager, "Use Windows Service").Checked = true;
+            Assert.True(Service.Running);
+            Assert.Equal("Automatic", StartMode);
+        }
+
+        using (Manager manager = new Manager())
+        {
+            CheckBox box = Installation.Find<CheckBox>(manager, "Use Windows Service");
+            Assert.True(box.Checked);
+            box.Checked = false;
+            Assert.False(Service.Running);
+            Assert.Equal("Disabled", StartMode);
+        }
+    }
+
+    [Fact]
+    public void TheServiceAppliesDefaultsToNewProgramsAndSkipsOneAfterCommand128()
+    {
+        Service.Enable();
+        new ConfigurationFile().AddDefault(new Default("/usr/bin/sleep", 1));
+        try
+        {
+            // The running service reloads the defaults when it sees the file change.
+            System.Threading.Thread.Sleep(1000);
+            using (Process sleep = Process.Start("/usr/bin/sleep", "3"))
+            {
+                Installation.WaitUntil(() => Log().Contains("NEW PROCESS \"/usr/bin/sleep\", " + sleep.Id));
+                Assert.Contains("DEFAULT /usr/bin/sleep 1", Log());
+                sleep.WaitForExit();
+            }
+
+            int skipped = Skipped();
+            Assert.Equal(0, Installation.Run("Shortcut.exe", "1 /usr/bin/sleep 1").ExitCode);
+            Installation.WaitUntil(() => Skipped() == skipped + 1);
+            System.Threading.Thread.Sleep(3000);
+            Assert.Equal(skipped + 1, Skipped());
+        }
+        finally
+        {
+            new ConfigurationFile().RemoveDefault(new Default("/usr/bin/sleep", 1));
+            Service.Disable();
+        }
+    }
+}
