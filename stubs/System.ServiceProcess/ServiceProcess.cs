@@ -41,16 +41,21 @@ namespace System.ServiceProcess
     internal static class ServiceControlManager
     {
         internal const int StopCommand = 1;
-        static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
+        internal static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
 
         internal static string Root
         {
             get { return Environment.GetEnvironmentVariable("SCM_FOLDER") ?? Path.Combine(Path.GetTempPath(), "Services"); }
         }
 
+        internal static string Folder(string service)
+        {
+            return Path.Combine(Root, service);
+        }
+
         internal static string File(string service, string name)
         {
-            return Path.Combine(Path.Combine(Root, service), name);
+            return Path.Combine(Folder(service), name);
         }
 
         internal static bool Exists(string service)
@@ -173,7 +178,7 @@ namespace System.ServiceProcess
             Stopwatch waited = Stopwatch.StartNew();
             while (!ServiceControlManager.Running(ServiceName))
             {
-                if (process.HasExited || waited.Elapsed > TimeSpan.FromSeconds(30))
+                if (process.HasExited || waited.Elapsed > ServiceControlManager.Timeout)
                     throw new InvalidOperationException("Cannot start service " + ServiceName + ": the service did not respond.");
                 Thread.Sleep(50);
             }
@@ -227,7 +232,7 @@ namespace System.ServiceProcess
             foreach (ServiceBase service in services)
             {
                 service.OnStart(new string[0]);
-                Directory.CreateDirectory(Path.Combine(ServiceControlManager.Root, service.ServiceName));
+                Directory.CreateDirectory(ServiceControlManager.Folder(service.ServiceName));
                 IO.File.WriteAllText(ServiceControlManager.File(service.ServiceName, "Running"), Process.GetCurrentProcess().Id.ToString());
                 running.Add(service);
             }
@@ -237,7 +242,7 @@ namespace System.ServiceProcess
                 Thread.Sleep(50);
                 foreach (ServiceBase service in running.ToArray())
                 {
-                    string[] requests = Directory.GetFiles(Path.Combine(ServiceControlManager.Root, service.ServiceName), "*.request");
+                    string[] requests = Directory.GetFiles(ServiceControlManager.Folder(service.ServiceName), "*.request");
                     Array.Sort(requests);
                     foreach (string request in requests)
                     {
@@ -245,7 +250,6 @@ namespace System.ServiceProcess
                         if (command == ServiceControlManager.StopCommand)
                         {
                             service.OnStop();
-                            IO.File.Delete(ServiceControlManager.File(service.ServiceName, "Running"));
                             running.Remove(service);
                         }
                         else
@@ -253,6 +257,13 @@ namespace System.ServiceProcess
                             service.OnCustomCommand(command);
                         }
                         IO.File.Delete(request);
+                        if (!running.Contains(service))
+                        {
+                            // Only once the stop request is taken, so the sender doesn't see a
+                            // service that stopped without answering.
+                            IO.File.Delete(ServiceControlManager.File(service.ServiceName, "Running"));
+                            break;
+                        }
                     }
                 }
             }
@@ -285,7 +296,7 @@ namespace System.ServiceProcess
                 if (installer is ServiceProcessInstaller)
                     account = ((ServiceProcessInstaller)installer).Account;
 
-            Directory.CreateDirectory(Path.Combine(ServiceControlManager.Root, ServiceName));
+            Directory.CreateDirectory(ServiceControlManager.Folder(ServiceName));
             IO.File.WriteAllLines(ServiceControlManager.File(ServiceName, "Registration"), new string[] {
                 "Path=" + Context.Parameters["assemblypath"],
                 "Account=" + account,
@@ -302,7 +313,7 @@ namespace System.ServiceProcess
             base.Uninstall(savedState);
             if (ServiceControlManager.Running(ServiceName))
                 ServiceControlManager.Stop(ServiceName);
-            Directory.Delete(Path.Combine(ServiceControlManager.Root, ServiceName), true);
+            Directory.Delete(ServiceControlManager.Folder(ServiceName), true);
         }
     }
 }
