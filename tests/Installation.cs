@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using ProcessorAffinityManager;
 using Xunit;
@@ -92,14 +93,22 @@ public class Installation : IDisposable
     /// </summary>
     public static void Click(Form window, string button, params Action<Form>[] answers)
     {
+        Assert.Equal(answers.Length, Answer(() => Find<Button>(window, button).PerformClick(), answers));
+    }
+
+    /// <summary>
+    /// Runs the action and answers, in turn, each dialog that it opens; returns how many it answered.
+    /// </summary>
+    public static int Answer(Action action, params Action<Form>[] answers)
+    {
         Queue<Action<Form>> left = new Queue<Action<Form>>(answers);
-        List<Form> answered = new List<Form>();
+        List<Form> answered = new List<Form>(Application.OpenForms.Cast<Form>());
         Timer timer = new Timer { Interval = 100 };
         timer.Tick += delegate
         {
             foreach (Form dialog in Application.OpenForms)
             {
-                if (dialog != window && !answered.Contains(dialog) && left.Count > 0)
+                if (!answered.Contains(dialog) && left.Count > 0)
                 {
                     answered.Add(dialog);
                     left.Dequeue()(dialog);
@@ -108,9 +117,14 @@ public class Installation : IDisposable
             }
         };
         timer.Start();
-        Find<Button>(window, button).PerformClick();
+        action();
         timer.Stop();
-        Assert.Empty(left);
+        return answers.Length - left.Count;
+    }
+
+    public static void OK(Form dialog)
+    {
+        Find<Button>(dialog, "OK").PerformClick();
     }
 
     public static Action<Form> Pick(params int[] processors)
@@ -119,7 +133,7 @@ public class Installation : IDisposable
         {
             foreach (int processor in processors)
                 Find<CheckBox>(dialog, "Processor " + processor).Checked = true;
-            Find<Button>(dialog, "OK").PerformClick();
+            OK(dialog);
         };
     }
 

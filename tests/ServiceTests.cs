@@ -64,6 +64,33 @@ public class ServiceTests
     }
 
     [Fact]
+    public void AServiceThatCannotBeSwitchedIsReportedOnceAndTheBoxGoesBack()
+    {
+        string services = Environment.GetEnvironmentVariable("SCM_FOLDER");
+        using (Manager manager = new Manager())
+        {
+            Installation.ShowTab(manager, "Settings");
+            CheckBox box = Installation.Find<CheckBox>(manager, "Use Windows Service");
+            Environment.SetEnvironmentVariable("SCM_FOLDER", Path.Combine(Installation.Root, "no services"));
+            try
+            {
+                // A second message means the failure went round again: the services come back
+                // then, so that it ends.
+                Assert.Equal(1, Installation.Answer(() => box.Checked = true, Installation.OK, dialog =>
+                {
+                    Environment.SetEnvironmentVariable("SCM_FOLDER", services);
+                    Installation.OK(dialog);
+                }));
+                Assert.False(box.Checked);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SCM_FOLDER", services);
+            }
+        }
+    }
+
+    [Fact]
     public void TheServiceAppliesDefaultsToNewProgramsAndSkipsOneAfterCommand128()
     {
         Service.Enable();

@@ -343,9 +343,11 @@ namespace ProcessorAffinityManager
             catch
             {
                 MessageBox.Show("There was an error changing the service status!");
-                // Reverting the box raises CheckedChanged again, so the opposite Enable or Disable
-                // call runs.
+                // The box is reverted with the handler detached, so the opposite Enable or Disable
+                // call does not run.
+                WindowsServiceCheckBox.CheckedChanged -= new System.EventHandler(this.WindowsServiceChecked);
                 WindowsServiceCheckBox.Checked = !WindowsServiceCheckBox.Checked;
+                WindowsServiceCheckBox.CheckedChanged += new System.EventHandler(this.WindowsServiceChecked);
             }
         }
 
