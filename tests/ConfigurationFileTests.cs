@@ -30,6 +30,23 @@ public class ConfigurationFileTests
     }
 
     [Fact]
+    public void ADefaultThatCannotBeSavedIsReported()
+    {
+        ConfigurationFile config = new ConfigurationFile();
+        string file = Installation.Directory + "PAMConfig.xml";
+        File.Delete(file);
+        Directory.CreateDirectory(file);
+        try
+        {
+            Assert.Equal(1, Installation.Answer(() => config.AddDefault(new Default("/opt/unsaved", 1)), Installation.OK));
+        }
+        finally
+        {
+            Directory.Delete(file);
+        }
+    }
+
+    [Fact]
     public void RemovingAPathThatIsNotThereThrows()
     {
         Assert.Throws<ArgumentException>(() => new ConfigurationFile().RemoveDefault(new Default("/opt/none", 1)));

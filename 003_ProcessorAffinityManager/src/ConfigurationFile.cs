@@ -171,8 +171,9 @@ namespace ProcessorAffinityManager
                 fileWriter.Close();
             }
 
-            catch (TimeoutException) { }
-            catch (Exception) { }
+            catch (Exception x) {
+                MessageBox.Show("Could not save the process defaults! " + x.Message);
+            }
 
             finally {
                 if (fileWriter != null)
