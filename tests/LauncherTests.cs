@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using ProcessorAffinityManager;
 using Xunit;
 
@@ -10,8 +11,17 @@ public class LauncherTests
     [Fact]
     public void AMaskAndAProgramStartTheProgramWithItsArguments()
     {
-        string file = Path.Combine(Installation.Root, "launched");
-        Assert.Equal(0, Installation.Run("Shortcut.exe", "3 /usr/bin/touch " + file).ExitCode);
+        string file = Path.Combine(Installation.Root, "launched file");
+        Assert.Equal(0, Installation.Run("Shortcut.exe", "3 /usr/bin/touch \"" + file + "\"").ExitCode);
+        Installation.WaitUntil(() => File.Exists(file));
+    }
+
+    [Fact]
+    public void AProgramWithoutAMaskStartsWithItsArgumentsOnceProcessorsArePicked()
+    {
+        string file = Path.Combine(Installation.Root, "picked file");
+        MethodInfo main = typeof(Shortcut).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+        Assert.Equal(1, Installation.Answer(() => main.Invoke(null, new object[] { new string[] { "/usr/bin/touch", file } }), Installation.Pick(1)));
         Installation.WaitUntil(() => File.Exists(file));
     }
 

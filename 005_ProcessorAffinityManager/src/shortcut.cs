@@ -31,7 +31,7 @@ namespace ProcessorAffinityManager
 				process.StartInfo.FileName = commandLine[1];
 				process.StartInfo.Arguments = "";
 				for(int i = 2; i < commandLine.Length; i++) {
-					process.StartInfo.Arguments += commandLine[i] + " ";
+					process.StartInfo.Arguments += "\"" + commandLine[i] + "\" ";
 				}
 			} catch {
 				Picker picker = new Picker();
@@ -41,7 +41,7 @@ namespace ProcessorAffinityManager
 					process.StartInfo.FileName = commandLine[0];
 					process.StartInfo.Arguments = "";
 					for(int i = 1; i < commandLine.Length; i++) {
-						process.StartInfo.Arguments += commandLine[i] + " ";
+						process.StartInfo.Arguments += "\"" + commandLine[i] + "\" ";
 					}
 				} else {
 					return;
