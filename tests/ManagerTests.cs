@@ -40,7 +40,7 @@ public class ManagerTests
             Installation.Click(manager, "Save Drag 'N' Drop...", Installation.Pick(1), Installation.Type(dragNDrop));
         }
 
-        Assert.Equal("TargetPath=" + Installation.Directory + "Shortcut.exe\nArguments=3 /usr/bin/touch\n", File.ReadAllText(shortcut + ".lnk"));
+        Assert.Equal("TargetPath=" + Installation.Directory + "Shortcut.exe\nArguments=3 \"/usr/bin/touch\"\n", File.ReadAllText(shortcut + ".lnk"));
         Assert.Equal("TargetPath=" + Installation.Directory + "Shortcut.exe\nArguments=1\n", File.ReadAllText(dragNDrop + ".lnk"));
     }
 
@@ -52,7 +52,7 @@ public class ManagerTests
         {
             Installation.ShowTab(manager, "Settings");
             Installation.Find<CheckBox>(manager, "Use Explorer Shell Extension").Checked = true;
-            Assert.Equal(Installation.Directory + "Shortcut.exe %1", Registry.ClassesRoot.OpenSubKey(command).GetValue(null));
+            Assert.Equal(Installation.Directory + "Shortcut.exe \"%1\"", Registry.ClassesRoot.OpenSubKey(command).GetValue(null));
         }
 
         using (Manager manager = new Manager())

@@ -22,8 +22,8 @@ namespace ProcessorAffinityManager
             if (!Exists)
             {
                 // A null name sets the key's default value, which the shell runs with %1 replaced
-                // by the clicked file's path.
-                m_Key.SetValue(null, ConfigurationFile.InstallDirectory + Shortcut.ExecutableName + " %1");
+                // by the clicked file's path, quoted so that a path with spaces stays one argument.
+                m_Key.SetValue(null, ConfigurationFile.InstallDirectory + Shortcut.ExecutableName + " \"%1\"");
             }
         }
 

@@ -292,9 +292,9 @@ namespace ProcessorAffinityManager
                     // ".lnk" is always appended to the chosen name.
                     IWshShortcut shortcut = (IWshShortcut)shell.CreateShortcut(ShortcutSaveDialog.FileName + ".lnk");
                     shortcut.TargetPath = ConfigurationFile.InstallDirectory + Shortcut.ExecutableName;
-                    // Argument layout is the decimal mask, a space, then the target path. For
-                    // example, cores 1 and 2 give "3 C:\dir\app.exe".
-                    shortcut.Arguments = p.ProcessorAffinity.ToString() + " " + ShortcutTargetOpenDialog.FileName;
+                    // Argument layout is the decimal mask, a space, then the quoted target path.
+                    // For example, cores 1 and 2 give 3 "C:\dir\app.exe".
+                    shortcut.Arguments = p.ProcessorAffinity.ToString() + " \"" + ShortcutTargetOpenDialog.FileName + "\"";
                     shortcut.Save();
                 }
                 catch
