@@ -27,4 +27,15 @@ public class ManagedRegistryKeyTests
         defaultValue.SetValue("text");
         Assert.Equal("text", defaultValue.GetValue(RegistryValueKind.String));
     }
+
+    [Fact]
+    public void ADeletedValueAndADefaultValueNeverSetAreNotThere()
+    {
+        ManagedRegistryKey key = new ManagedRegistryKey(Registry.LocalMachine, @"SOFTWARE\ManagedRegistryKeyTests\Deleted", new string[] { "Number" });
+        key.SetValue("Number", 5, RegistryValueKind.DWord);
+        key.DeleteValue("Number");
+        Assert.False(key.EntryExists("Number"));
+
+        Assert.Throws<ArgumentException>(() => new ManagedRegistryKey(Registry.LocalMachine, @"SOFTWARE\ManagedRegistryKeyTests\Deleted").GetValue());
+    }
 }

@@ -126,8 +126,9 @@ namespace ProcessorAffinityManager
         public void DeleteValue(string name)
         {
             ValidateEntryName(name);
+            ValidateEntryExists(name);
 
-            Root.OpenSubKey(Path).DeleteValue(name);
+            Root.OpenSubKey(Path, true).DeleteValue(name);
         }
 
         public bool Exists()
@@ -142,10 +143,9 @@ namespace ProcessorAffinityManager
             if (Exists() == false)
                 return false;
 
-            // The default value is reported present whenever the key exists, even if it has never
-            // been set.
+            // The default value is reported present only once it has been set.
             if (name == null)
-                return true;
+                return Root.OpenSubKey(Path).GetValue(null) != null;
 
             foreach (string valueName in Root.OpenSubKey(Path).GetValueNames()) {
                 if(valueName == name)
