@@ -117,7 +117,17 @@ namespace ProcessorAffinityManager
             // The button is enabled only for a single readable row (see SelectCurrentProcess), so
             // exactly one item is selected here.
             Process p = (Process)CurrentProcessesListView.SelectedItems[0].Tag;
-            Picker d = new Picker((int)p.ProcessorAffinity);
+            Picker d;
+            try
+            {
+                d = new Picker((int)p.ProcessorAffinity);
+            }
+            catch (InvalidOperationException)
+            {
+                // The process has ended since the list was built, so its row goes.
+                RefreshCurrentProcessList();
+                return;
+            }
             if (d.ShowDialog() == DialogResult.OK)
             {
                 try
