@@ -199,13 +199,13 @@ namespace ProcessorAffinityManager
             // comma is removed below.
             for (int i = 1; i <= Environment.ProcessorCount; ++i)
             {
-                if ((((int)affinity) & (1 << (i - 1))) != 0)
+                if ((((long)affinity) & (1L << (i - 1))) != 0)
                 {
                     csv += i.ToString() + ",";
                 }
             }
 
-            return csv.Remove(csv.Length - 1);
+            return csv.TrimEnd(',');
         }
 
         private void SelectCurrentProcess(object sender, EventArgs e)
