@@ -101,21 +101,24 @@ namespace ProcessorAffinityManager
 
             // CreateSubKey opens the key or creates it if absent, so setting a value never needs a
             // prior existence check.
-            Root.CreateSubKey(Path).SetValue(name, value, valueKind);
+            using (RegistryKey key = Root.CreateSubKey(Path))
+                key.SetValue(name, value, valueKind);
         }
 
         public void SetValue(string name, object value)
         {
             ValidateEntryName(name);
 
-            Root.CreateSubKey(Path).SetValue(name, value);
+            using (RegistryKey key = Root.CreateSubKey(Path))
+                key.SetValue(name, value);
         }
 
         public void SetValue(object value)
         {
             ValidateEntryName(null);
 
-            Root.CreateSubKey(Path).SetValue(null, value);
+            using (RegistryKey key = Root.CreateSubKey(Path))
+                key.SetValue(null, value);
         }
 
         public void Delete()
@@ -128,7 +131,8 @@ namespace ProcessorAffinityManager
             ValidateEntryName(name);
             ValidateEntryExists(name);
 
-            Root.OpenSubKey(Path, true).DeleteValue(name);
+            using (RegistryKey key = Root.OpenSubKey(Path, true))
+                key.DeleteValue(name);
         }
 
         public bool Exists()
