@@ -122,7 +122,9 @@ namespace System.ServiceProcess
                 throw new InvalidOperationException("Cannot control " + service + " service: the service has not been started.");
 
             string request = File(service, DateTime.UtcNow.Ticks.ToString("D20") + ".request");
-            IO.File.WriteAllText(request, command.ToString());
+            // Written under another name first, so the service never reads a request half written.
+            IO.File.WriteAllText(request + ".new", command.ToString());
+            IO.File.Move(request + ".new", request);
             Stopwatch waited = Stopwatch.StartNew();
             while (IO.File.Exists(request))
             {
