@@ -30,6 +30,10 @@ public class ServiceTests
             {
                 // Mono read an entry that the service was still writing.
             }
+            catch (FormatException)
+            {
+                // The same, read a little further.
+            }
         }
     }
 
@@ -102,12 +106,15 @@ public class ServiceTests
             using (Process sleep = Process.Start("/usr/bin/sleep", "3"))
             {
                 Installation.WaitUntil(() => Log().Contains("NEW PROCESS \"/usr/bin/sleep\", " + sleep.Id));
-                Assert.Contains("DEFAULT /usr/bin/sleep 1", Log());
+                // The defaults it looked at are logged just after the process.
+                Installation.WaitUntil(() => Log().Contains("DEFAULT /usr/bin/sleep 1"));
                 sleep.WaitForExit();
             }
 
+            // The program outlives a look at the process table, so it is seen even when the
+            // launcher was seen before its command.
             int skipped = Skipped();
-            Assert.Equal(0, Installation.Run("Shortcut.exe", "1 /usr/bin/sleep 1").ExitCode);
+            Assert.Equal(0, Installation.Run("Shortcut.exe", "1 /usr/bin/sleep 3").ExitCode);
             Installation.WaitUntil(() => Skipped() == skipped + 1);
             System.Threading.Thread.Sleep(3000);
             Assert.Equal(skipped + 1, Skipped());
