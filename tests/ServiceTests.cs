@@ -26,13 +26,9 @@ public class ServiceTests
                 return new EventLog("Application").Entries.Cast<EventLogEntry>()
                     .Where(e => e.Source == Service.Name).Select(e => e.Message).ToList();
             }
-            catch (NullReferenceException)
+            catch (Exception e) when (e is NullReferenceException || e is FormatException)
             {
                 // Mono read an entry that the service was still writing.
-            }
-            catch (FormatException)
-            {
-                // The same, read a little further.
             }
         }
     }
