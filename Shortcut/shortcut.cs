@@ -63,10 +63,10 @@ namespace ProcessorAffinityManager
 				}
 
 				try {
-					ServiceController controller = new ServiceController("Processor Affinity Service");
+					ServiceController controller = new ServiceController(Service.Name);
 					// Custom service commands must be in the range 128 to 255. Any failure to
 					// reach the service is ignored, so the launch goes ahead without it.
-					controller.ExecuteCommand(128);
+					controller.ExecuteCommand(Service.IgnoreNextProcessCommand);
 				} catch { }
 				
 				try {
