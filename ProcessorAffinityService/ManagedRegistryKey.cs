@@ -61,8 +61,7 @@ namespace ProcessorAffinityManager
             // result below is not null here.
             ValidateEntryExists(name);
 
-            RegistryKey key;
-            key = Root.OpenSubKey(Path);
+            RegistryKey key = Root.OpenSubKey(Path);
 
             return new KeyValue(key.GetValue(name), key.GetValueKind(name));
         }
@@ -77,11 +76,9 @@ namespace ProcessorAffinityManager
             ValidateEntryName(name);
             ValidateEntryExists(name);
 
-            RegistryKey key;
-            key = Root.OpenSubKey(Path);
+            RegistryKey key = Root.OpenSubKey(Path);
 
-            RegistryValueKind savedValueKind;
-            savedValueKind = key.GetValueKind(name ?? "");
+            RegistryValueKind savedValueKind = key.GetValueKind(name ?? "");
 
             // Rejects a stored value of the wrong kind instead of converting it, so callers can
             // cast the result directly.
@@ -137,14 +134,14 @@ namespace ProcessorAffinityManager
 
         public bool Exists()
         {
-            return Root.OpenSubKey(Path) == null ? false : true;
+            return Root.OpenSubKey(Path) != null;
         }
 
         public bool EntryExists(string name)
         {
             ValidateEntryName(name);
 
-            if (Exists() == false)
+            if (!Exists())
                 return false;
 
             // The default value is reported present only once it has been set.
