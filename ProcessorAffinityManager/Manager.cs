@@ -171,7 +171,7 @@ namespace ProcessorAffinityManager
 
                 // Stays zero when the mask cannot be read, which AffinityToString shows as
                 // InaccessibleProcess.
-                IntPtr affinity = (IntPtr)0;
+                IntPtr affinity = IntPtr.Zero;
                 try
                 {
                     affinity = p.ProcessorAffinity;
@@ -189,7 +189,7 @@ namespace ProcessorAffinityManager
         private string AffinityToString(IntPtr affinity)
         {
             // Zero is the unreadable marker, not "no cores".
-            if (affinity == (IntPtr)0)
+            if (affinity == IntPtr.Zero)
             {
                 return InaccessibleProcess;
             }

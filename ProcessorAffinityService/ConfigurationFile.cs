@@ -211,7 +211,7 @@ namespace ProcessorAffinityManager
         private object LockFile(bool write)
         {
             DateTime startTime = DateTime.Now;
-            TimeSpan elapsedTime = new TimeSpan(0);
+            TimeSpan elapsedTime = TimeSpan.Zero;
             // Retries opening for up to five seconds while another process holds the file.
             TimeSpan maxTime = new TimeSpan(0, 0, 5);
 
