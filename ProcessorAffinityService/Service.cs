@@ -74,13 +74,8 @@ namespace ProcessorAffinityManager
         /// </summary>
         public static void Enable()
         {
-            string path = "Win32_Service.Name='" + Name + "'";
-            ManagementPath managementPath = new ManagementPath(path);
-            ManagementObject mgmtObject = new ManagementObject(managementPath);
-
-            object[] parameters = new object[1];
-            parameters[0] = "Automatic";
-            mgmtObject.InvokeMethod("ChangeStartMode", parameters);
+            ManagementObject mgmtObject = new ManagementObject(new ManagementPath("Win32_Service.Name='" + Name + "'"));
+            mgmtObject.InvokeMethod("ChangeStartMode", new object[] { "Automatic" });
 
             ServiceController ctrl = new ServiceController(Name);
             // Checking the status first avoids the exception Start throws when the service is
@@ -93,13 +88,8 @@ namespace ProcessorAffinityManager
 
         public static void Disable()
         {
-            string path = "Win32_Service.Name='" + Name + "'";
-            ManagementPath managementPath = new ManagementPath(path);
-            ManagementObject mgmtObject = new ManagementObject(managementPath);
-
-            object[] parameters = new object[1];
-            parameters[0] = "Disabled";
-            mgmtObject.InvokeMethod("ChangeStartMode", parameters);
+            ManagementObject mgmtObject = new ManagementObject(new ManagementPath("Win32_Service.Name='" + Name + "'"));
+            mgmtObject.InvokeMethod("ChangeStartMode", new object[] { "Disabled" });
 
             ServiceController ctrl = new ServiceController(Name);
             if (ctrl.Status == ServiceControllerStatus.Running)
@@ -164,7 +154,7 @@ namespace ProcessorAffinityManager
                     // is applied, because of the break.
                     if (path == def.ExecutablePath)
                     {
-                        Process p = System.Diagnostics.Process.GetProcessById(processId);
+                        Process p = Process.GetProcessById(processId);
                         // The affinity is a core bitmask, e.g. 5 (binary 101) allows cores 0 and
                         // 2.
                         p.ProcessorAffinity = (IntPtr)def.ProcessorAffinity;
