@@ -164,8 +164,8 @@ namespace ProcessorAffinityManager
                 // time.
                 fileWriter = (StreamWriter)LockFile(true);
 
-                XmlSerializer x = new XmlSerializer(m_Defaults.GetType());
-                x.Serialize(fileWriter, m_Defaults);
+                XmlSerializer serializer = new XmlSerializer(m_Defaults.GetType());
+                serializer.Serialize(fileWriter, m_Defaults);
 
                 fileWriter.Flush();
                 fileWriter.Close();
@@ -189,8 +189,8 @@ namespace ProcessorAffinityManager
 
                 fileReader = (StreamReader)LockFile(false);
 
-                var x = new XmlSerializer(m_Defaults.GetType());
-                var result = x.Deserialize(fileReader);
+                var serializer = new XmlSerializer(m_Defaults.GetType());
+                var result = serializer.Deserialize(fileReader);
                 fileReader.Close();
                 
                 m_Defaults = (List<Default>)result;
